@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
-using Enums;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -543,15 +542,16 @@ public class Traps : MonoBehaviour
     void OnCollisionEnter2D(Collision2D Collider)
     {
 
+        // Unlike trigger exit, collision exit leaves HealthCollider set. It is set before 从下方碰撞,
+        // whose brick handlers read the body that hit.
+        HealthCollider = Collider.gameObject.GetComponent<Health>() == null ? null : Collider.gameObject.GetComponent<Health>();
+        TransformCollider = Collider.transform;
         // Exact normal of 1 only: the contact must point straight up, a hit from below.
         if (Collider.contacts[0].normal.y==1)
         {
             从下方碰撞.Invoke();
 
         }
-        // Unlike trigger exit, collision exit leaves HealthCollider set.
-        HealthCollider = Collider.gameObject.GetComponent<Health>() == null ? null : Collider.gameObject.GetComponent<Health>();
-        TransformCollider = Collider.transform;
         if (RunboolFunc(JudgeOnImpact))
         {
             OnImpact.Invoke();

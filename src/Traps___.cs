@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
-using Traps;
 using DarkTonic.MasterAudio;
 
 

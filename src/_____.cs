@@ -1,4 +1,3 @@
-using Traps;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;

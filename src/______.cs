@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;
-using Traps;
 using DarkTonic.MasterAudio;
 
 public class 怪物_直升机 : MonoBehaviour

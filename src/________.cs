@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Traps;
 
 
 public class 怪物_长臂食人花 : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums;
 using BehaviorDesigner;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;

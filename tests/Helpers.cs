@@ -1,0 +1,38 @@
+using System;
+using DarkTonic.MasterAudio;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a clean engine, with the example's prefabs and scenes registered.</summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Engine.Reset();
+        DOTween.KillAll();
+        MasterAudio.Played.Clear();
+        GameCenter.instance = null;
+        GameCenter.SavePointOrder = -1;
+        GameCenter.DieCount = 0;
+        GameCenter.PlayerBulletData = default;
+        UnityEngine.Random.InitState(1);
+        Scenes.Register();
+    }
+
+    /// <summary>Loads a registered scene (the example's "Begin" by default) and runs one frame.</summary>
+    protected static void Load(string name = "Begin")
+    {
+        SceneManager.LoadScene(name);
+        Engine.Frames(1);
+    }
+
+    /// <summary>Registers a scene built by build, loads it and runs one frame.</summary>
+    protected static void Load(Action build)
+    {
+        Engine.AddScene("Test", build);
+        Load("Test");
+    }
+}
