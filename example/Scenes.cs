@@ -79,7 +79,7 @@ public static class Scenes
         return go.AddComponent<Camera>();
     }
 
-    static void JoinGame()
+    public static void JoinGame()
     {
         MainCamera();
         Box("BeginGame", 0, -3, 3, 1);
@@ -93,7 +93,7 @@ public static class Scenes
         MiniPlayer.Blood = BloodPrefab;
     }
 
-    static void Begin()
+    public static void Begin()
     {
         Physics2D.IgnoreLayerCollision(PlayerBulletLayer, PlayerLayer);
         Physics2D.IgnoreLayerCollision(PlayerBulletLayer, PlayerBulletLayer);
