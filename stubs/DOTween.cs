@@ -16,8 +16,8 @@ namespace DG.Tweening
     {
         internal TweenCallback onStart, onUpdate, onComplete, onKill;
         internal Ease ease = Ease.OutQuad;
-        internal int loops = 1, loopsDone, birth;
-        internal float delay, elapsed;
+        internal int loops = 1, loopsDone, birth, updates;
+        internal float delay;
         internal bool started, killed, nested;
         internal abstract float Duration { get; }
         internal virtual void Begin() { }
@@ -164,8 +164,8 @@ namespace DG.Tweening
             foreach (var t in active.ToArray())
             {
                 if (t.killed || t.nested || t.birth >= Engine.frame) continue;
-                t.elapsed += Time.deltaTime;
-                if (t.Drive(t.elapsed)) t.Kill();
+                t.updates++;
+                if (t.Drive((float)(t.updates * (double)Time.deltaTime))) t.Kill();
             }
             active.RemoveAll(t => t.killed || t.nested);
         }
