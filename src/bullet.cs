@@ -143,7 +143,7 @@ public class bullet : MonoBehaviour
         if (i == 0 && 碰撞时.Count == 0)
         {
             BulletStyle l = (BulletStyle)System.Enum.Parse(typeof(BulletStyle), BulletData.子弹类型.ToString());
-            OnBulletCollider.AddListener(Select_BulletCollider(l));
+            OnBulletCollider.AddListener(() => Select_BulletCollider(l)());
         }
     }
     /// <summary>
@@ -282,9 +282,7 @@ public class bullet : MonoBehaviour
         switch (select)
         {
             case BulletStyle.普通子弹:
-                // The tag is read at the moment of registration, not at the moment of impact.
-                // HealthCollidObj is null until the first hit, so handlers added from Init take
-                // the default branch.
+                // The tag is read when this runs; 添加子弹 runs it at each impact.
                 switch (HealthCollidObj?.gameObject.tag)
                 {
                     case "Player":
