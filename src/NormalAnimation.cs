@@ -28,8 +28,6 @@ public class NormalAnimation : MonoBehaviour
     public bool backrun;
     void Start()
     {
-        if (PlayAwake)
-            Play();
         // A listener is added on every Start, and the sound uses a random start offset between 0
         // and RandomPlayTime.
         StartSound.OnStart.AddListener(() => { MasterAudio.PlaySoundAndForget(StartSound.laserSound, useStartTime: Random.Range(0, RandomPlayTime)); });
@@ -57,8 +55,8 @@ public class NormalAnimation : MonoBehaviour
         StartCoroutine(PlayAnimation());
     }
     /// <summary>
-    /// OnEnable runs before Start on first activation, so with PlayAwake both call Play and two
-    /// coroutines run at once.
+    /// With PlayAwake it plays each time it is enabled, the first time included (OnEnable runs
+    /// before Start).
     /// </summary>
     private void OnEnable()
     {
