@@ -29,6 +29,15 @@ public abstract class GameTest
         Engine.Frames(1);
     }
 
+    /// <summary>Holds a key for n frames, then releases it for one.</summary>
+    protected static void Hold(KeyCode key, int n)
+    {
+        Input.SetKey(key, true);
+        Engine.Frames(n);
+        Input.SetKey(key, false);
+        Engine.Frames(1);
+    }
+
     /// <summary>Registers a scene built by build, loads it and runs one frame.</summary>
     protected static void Load(Action build)
     {

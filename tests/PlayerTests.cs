@@ -4,15 +4,6 @@ using Xunit;
 
 public class PlayerTests : GameTest
 {
-    /// <summary>Holds a key for n frames, then releases it for one.</summary>
-    static void Hold(KeyCode k, int n)
-    {
-        Input.SetKey(k, true);
-        Engine.Frames(n);
-        Input.SetKey(k, false);
-        Engine.Frames(1);
-    }
-
     [Fact]
     public void J04_Walk_faces_stops_at_the_wall_and_Stop_freezes()
     {

@@ -8,14 +8,6 @@ public class SceneFlowTests : GameTest
 {
     static string Scene => SceneManager.GetActiveScene().name;
 
-    static void Press(KeyCode k, int frames)
-    {
-        Input.SetKey(k, true);
-        Engine.Frames(frames);
-        Input.SetKey(k, false);
-        Engine.Frames(1);
-    }
-
     [Fact]
     public void J01_Title_screen_fall_into_water_reloads_onto_BeginGame_starts()
     {
@@ -24,7 +16,7 @@ public class SceneFlowTests : GameTest
         m.transform.position = new Vector3(6, 1);
         Engine.Frames(20);
         Assert.Equal(1, m.transform.position.y, 3);
-        Press(KeyCode.Space, 45);
+        Hold(KeyCode.Space, 45);
         Assert.False(m.line.enabled || m.sprint.enabled || m.gameObject.activeSelf);
         var blood = Object.FindObjectsOfType<SpriteRenderer>().Single();
         Assert.Equal("Blood(Clone)", blood.name);
@@ -32,7 +24,7 @@ public class SceneFlowTests : GameTest
         Engine.Frames(50);
         Assert.True(m == null);
         Assert.Equal("JoinGame", Scene);
-        Press(KeyCode.Space, 45);
+        Hold(KeyCode.Space, 45);
         Assert.Equal("Begin", Scene);
     }
 
@@ -55,12 +47,12 @@ public class SceneFlowTests : GameTest
     {
         SaveCollect save = null;
         Load(() => { Scenes.JoinGame(); save = Scenes.Make("Save", 0, 0).AddComponent<SaveCollect>(); });
-        Press(KeyCode.R, 1);
+        Hold(KeyCode.R, 1);
         Assert.Equal("Begin", Scene);
         var p = Scenes.Player;
         var bgm = Scenes.Center.AllBGM[0];
         bgm.Play();
-        Press(KeyCode.R, 1);
+        Hold(KeyCode.R, 1);
         Assert.Equal(1, GameCenter.DieCount);
         Assert.False(bgm.isPlaying || p.gameObject.activeSelf);
         Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "Blood(Clone)");
@@ -83,11 +75,11 @@ public class SceneFlowTests : GameTest
             Scenes.SavePoint.NowSavePoint.AddPersistentListener(Scenes.Center, nameof(GameCenter.通用_播放音效), "存档");
         });
         Scenes.Player.BulletData.Damage = -5;
-        Press(KeyCode.J, 30);
+        Hold(KeyCode.J, 30);
         Assert.Equal(0, GameCenter.SavePointOrder);
         Assert.Equal(Color.green, Scenes.SavePoint.GetComponent<SpriteRenderer>().color);
         Assert.DoesNotContain("存档", MasterAudio.Played);
-        Press(KeyCode.R, 1);
+        Hold(KeyCode.R, 1);
         Engine.Frames(150);
         var b = Scenes.Player.BulletData;
         Assert.Equal(Scenes.Center.SavePoints[0].position, Scenes.Player.transform.position);

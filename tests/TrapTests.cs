@@ -31,7 +31,6 @@ public class TrapTests : GameTest
     static void F(int n) => Engine.Frames(n);
     static Vector3 P(Component c) => c.transform.position;
     static float[] R(params float[] v) => v.Select(x => System.MathF.Round(x, 2)).ToArray();
-    static void Jump(int n = 40) { Input.SetKey(KeyCode.Space, true); F(n); Input.SetKey(KeyCode.Space, false); F(1); }
 
     [Fact]
     public void J14_Trigger_hurts_player_or_anything_alive()
@@ -92,7 +91,7 @@ public class TrapTests : GameTest
     {
         Load();
         Brick.transform.position = new Vector3(0, 3.5f);
-        Jump(20);
+        Hold(KeyCode.Space, 20);
         Assert.Equal(P(Brick), P(C("道具_子弹伤害").Single()));
         Assert.False(Brick.gameObject.activeSelf);
     }
@@ -102,10 +101,10 @@ public class TrapTests : GameTest
     {
         Traps_砖块 k = null;
         L(() => k = B("OnTrigger_砖块破碎"));
-        Jump();
+        Hold(KeyCode.Space, 40);
         Assert.Contains("马里奥顶问号", MasterAudio.Played);
         Scenes.Player.Size = 1.5f;
-        Jump();
+        Hold(KeyCode.Space, 40);
         Assert.Single(C("Fx_砖块坏"));
         Assert.False(k.gameObject.activeSelf);
     }
@@ -117,7 +116,7 @@ public class TrapTests : GameTest
         for (int i = 2; i < 29; i++) Asset(r.GetToolName(i));
         On(r.OnStart, r, "通用_OnAnimationOver_自动生成物体");
         L(() => B("OnTrigger_砖块问号", "3:4,Rep").myself.transmit = "Blood,随机");
-        Jump(20);
+        Hold(KeyCode.Space, 20);
         Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { "Rep", "Fx_砖块坏", "Blood", "道具_" }.Select(n => C(n).Length));
     }
 
