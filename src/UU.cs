@@ -42,9 +42,9 @@ public class UU : MonoBehaviour
     }
     public void Direction_Move(float Direction)
     {
-        // Facing comes from Myself.FaceDirection, not the Direction argument, so a caller must set
-        // FaceDirection first. Negative x scale means facing right, positive x scale means facing
-        // left.
+        // Direction becomes the facing. Negative x scale means facing right, positive x scale
+        // means facing left.
+        Myself.FaceDirection = Direction;
         if (Myself.FaceDirection == -1)
         {
             transform.localScale = new Vector3(MyTools.GetAbs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
@@ -141,8 +141,7 @@ public class UU : MonoBehaviour
                 else
                 {
                     Helicopter.animator.Play("HammerBegin");
-                    // Direction_Move reads FaceDirection, not its argument, so the walk keeps the
-                    // current facing direction.
+                    // The walk turns back against the dive's facing direction.
                     Direction_Move(-Myself.FaceDirection);
                     DOTween.Sequence().AppendInterval(Random.Range(2f, 4f)).AppendCallback(() =>
                     {
