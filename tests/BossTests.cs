@@ -77,7 +77,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J19_Arm_cd_once_alien_random_cd()
+    public void J19_Shot_starts_arm_cd_alien_random_cd()
     {
         Transform n = null;
         var h = In(() =>
@@ -215,7 +215,7 @@ public class BossTests : GameTest
         Assert.Equal(new Vector3(14, 3), u.transform.position);
         Engine.Frames(420);
         Assert.Equal(new Vector3(44, 12), u.transform.position);
-        Assert.True(u.IsAttack && !Scenes.Player.CanControl && Scenes.Center.BackGround.gameObject.activeSelf);
+        Assert.True(u.IsAttack && T(u).MyHealth.God && !Scenes.Player.CanControl && Played("赢了") == 1);
     }
 
     [Fact]
