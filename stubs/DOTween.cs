@@ -62,8 +62,7 @@ namespace DG.Tweening
             return false;
         }
 
-        /// <summary>Stops it at once and calls OnKill once.</summary>
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (killed) return;
             if (complete)
@@ -165,7 +164,7 @@ namespace DG.Tweening
             {
                 if (t.killed || t.nested || t.birth >= Engine.frame) continue;
                 t.updates++;
-                if (t.Drive((float)(t.updates * (double)Time.deltaTime))) t.Kill();
+                if (t.Drive((float)(t.updates * (double)Time.deltaTime))) t.KillTween(false);
             }
             active.RemoveAll(t => t.killed || t.nested);
         }
@@ -214,7 +213,7 @@ namespace DG.Tweening
         /// <summary>Kills every tween, each calling OnKill.</summary>
         public static void KillAll(bool complete = false)
         {
-            foreach (var t in active.ToArray()) if (!t.nested) t.Kill(complete);
+            foreach (var t in active.ToArray()) if (!t.nested) t.KillTween(complete);
             active.Clear();
         }
 
@@ -224,6 +223,8 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
+        /// <summary>Stops it at once and calls OnKill once; nothing on a null tween.</summary>
+        public static void Kill(this Tween t, bool complete = false) => t?.KillTween(complete);
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }

@@ -9,8 +9,11 @@ using UnityEngine.SceneManagement;
 /// <summary>Each test starts from a clean engine, with the example's prefabs and scenes registered.</summary>
 public abstract class GameTest
 {
+    static readonly System.IO.TextWriter StdErr = Console.Error;
+
     protected GameTest()
     {
+        Console.SetError(StdErr);
         Engine.Reset();
         DOTween.KillAll();
         MasterAudio.Played.Clear();
