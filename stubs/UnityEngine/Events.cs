@@ -45,8 +45,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         /// <summary>Counts only the calls set as the inspector would.</summary>
         public int GetPersistentEventCount() => m_Calls.Count;
 
