@@ -238,4 +238,113 @@ public class BossTests : GameTest
         Engine.Frames(50);
         Assert.True(u.Helicopter.animator.GetCurrentAnimatorStateInfo(0).IsName("HammerBegin") && T(u).WalkSpeed.x == -10 && u.transform.localScale.x > 0);
     }
+
+    static void Wire(Component c, string m, bool u = false) => (u ? T(c).OnUpdate : T(c).OnStart).AddPersistentListener(c, m);
+    static BoolUnityEvent J(Object t, string m) => new() { target = t, methodName = "Judge_人在" + m };
+    static bool Anim(UU u, string s) => u.Helicopter.animator.GetCurrentAnimatorStateInfo(0).IsName(s);
+
+    [Fact]
+    public void J21_Dialogue_bar_and_facing()
+    {
+        var (u, k) = In(() =>
+        {
+            var (b, k) = (Boss(3, 3), Boss(6, 3));
+            b.HealthBar = b.Words[2].AddComponent<UnityEngine.UI.Slider>();
+            foreach (var w in b.Words) w.SetActive(false);
+            b.IsAttack = k.IsAttack = true;
+            Wire(b, "UU开始对话");
+            Wire(b, "Start_显示血条");
+            T(b).MyHealth.OnGetAttack.AddPersistentListener(b, "Onupdata_更新血条");
+            Wire(k, "SetIssSpeak");
+            Wire(k, "UU开始对话");
+            return (b, k);
+        });
+        var (s, p, w, t) = (u.HealthBar, Scenes.Player, u.Words, u.transform);
+        Assert.True(s.gameObject.activeSelf && !k.IsAttack);
+        Engine.Frames(24);
+        Assert.InRange(s.value, .9f, .999f);
+        Engine.Frames(2);
+        Assert.Equal(1, s.value);
+        T(u).MyHealth.Dodelta(-.25f);
+        Assert.Equal(.75f, s.value);
+        Engine.Frames(73);
+        Assert.True(p.CanControl);
+        Engine.Frames(2);
+        Assert.True(!p.CanControl && w[0].activeSelf);
+        Engine.Frames(397);
+        Assert.True(Anim(u, "drink") && w[1].activeSelf && !w[0].activeSelf && !p.CanControl);
+        Engine.Frames(3);
+        Assert.True(p.CanControl && !w[1].activeSelf && !u.IsAttack);
+        u.UU面向玩家();
+        Assert.True(u.Myself.FaceDirection == -1 && t.localScale.x > 0);
+        p.transform.position = u.Helicopter.Gun.position;
+        u.UU面向玩家();
+        Assert.True(u.Myself.FaceDirection == 1 && t.localScale.x < 0);
+    }
+
+    [Fact]
+    public void J21_Hammer_and_skill_end()
+    {
+        var u = In(() => Boss(-3, 3));
+        var (r, t) = (T(u).MyRigidbody2D, u.transform);
+        u.Direction_Move(1);
+        u.IsAttack = true;
+        u.UU技能释放完毕();
+        Engine.Frames(99);
+        Assert.True(u.IsAttack && T(u).WalkSpeed == Vector2.zero && Anim(u, "risingup"));
+        Engine.Frames(1);
+        Assert.True(t.position.y == -74.19f && !u.IsAttack);
+        u.UU锤子翻转音效();
+        u.UU锤子翻转();
+        Engine.Frames(25);
+        Assert.True(t.rotation.eulerAngles.z == 90 && r.bodyType == RigidbodyType2D.Dynamic && Played("风吹") == 1);
+        u.UU锤子翻转音效();
+        Engine.Frames(14);
+        Assert.True(Played("撞墙") == 1 && Played("风吹") == 1);
+        Engine.Frames(1);
+        Assert.Equal(306, t.rotation.eulerAngles.z, 0);
+        Assert.True(Played("风吹") == 2 && t.position.x > 1);
+        Engine.Frames(400);
+        Assert.Equal(new Vector3(145.88f, -74.19f), t.position);
+        Assert.True(t.rotation.eulerAngles.z == 0 && Anim(u, "HammerRotateEnd") && !u.Is锤子翻转 && u.IsAttack && r.bodyType == RigidbodyType2D.Static);
+    }
+
+    [Fact]
+    public void J19_Events_and_judges()
+    {
+        var (a, b) = In(() =>
+        {
+            var (p, q) = (Heli(-4, 3), Heli(4, 3));
+            foreach (var h in new[] { p, q })
+            {
+                (h.spriter = h.gameObject.AddComponent<SpriteRenderer>()).material.SetFloat("_Offset", 1);
+                h.transform.localScale = new Vector3(-1, 1, 1);
+                Wire(h, "Ontrigger_草丛出现");
+            }
+            T(q).ImpactCollider = q.gameObject.AddComponent<BoxCollider2D>();
+            T(p).JudgeOnStart.Add(J(p, "右边"));
+            T(q).JudgeOnStart.Add(J(q, "左边"));
+            T(p).JudgeOnUpdate.Add(J(p, "左边"));
+            T(q).JudgeOnUpdate.Add(J(q, "右边"));
+            Wire(p, "OnTrigger_下降");
+            Wire(p, "Ontrigger_出现重力", true);
+            Wire(p, "锁定旋转", true);
+            Wire(q, "无碰撞", true);
+            return (p, q);
+        });
+        var (r, c) = (T(a).MyRigidbody2D, T(b).ImpactCollider);
+        bool Fell(Rigidbody2D x) => x.bodyType == RigidbodyType2D.Dynamic && x.constraints == RigidbodyConstraints2D.FreezeRotation;
+        Engine.Frames(20);
+        Assert.True(a.transform.position.y == -6 && a.spriter.material.GetFloat("_Offset") == 0 && b.spriter.material.GetFloat("_Offset") == 0
+            && a.transform.localScale.x > 0 && b.transform.localScale.x < 0 && r.bodyType == RigidbodyType2D.Static && !c.isTrigger);
+        T(a).IsUse = T(b).IsUse = true;
+        Engine.Frames(1);
+        Assert.True(Fell(r) && c.isTrigger);
+        b.外星人射击();
+        Assert.Equal(b.ShootPos.position, At("普通子弹"));
+        T(b).MyHealth.Dodelta(-1);
+        b.外星人下落();
+        Assert.True(b.BulletData.FaceDirection == -1 && Fell(T(b).MyRigidbody2D));
+        Assert.Equal(180, b.transform.rotation.eulerAngles.z, 3);
+    }
 }
