@@ -186,4 +186,52 @@ public class MonsterTests : GameTest
         Engine.Frames(50);
         Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), x => x.name == "烟雾(Clone)");
     }
+
+    [Fact]
+    public void J16_Speed_facing_patrol_and_death_judges()
+    {
+        Traps_怪物 a = null, b = null, c = null;
+        void On(UnityEvent e, Object o, string m, object x = null) => e.AddPersistentListener(o, m, x);
+        Load(() =>
+        {
+            Scenes.Begin();
+            M.transform.position = new Vector3(3.6f, 0);
+            M.WalkSpeed = Vector2.right;
+            On(M.OnUpdate = new UnityEvent(), W, "通用_Update_移动");
+            On(M.OnUpdate, W, "OnUpdate_折返Scale_不判空");
+            Scenes.Box("W", 5, 2, 1, 4);
+            Scenes.Box("G", 8.5f, 5, 1, 1, 0).gameObject.AddComponent<Ground>();
+            a = Mk("a", 7, 5); b = Mk("b", 0, 9); c = Mk("c", -3, 5);
+            var g = a.gameObject;
+            g.AddComponent<Rigidbody2D>().gravityScale = 0;
+            g.AddComponent<BoxCollider2D>();
+            g.transform.localScale = new Vector3(-1, 1, 1);
+            var t = a.myself; var u = b.myself;
+            t.MyHealth = u.MyHealth = g.AddComponent<Health>();
+            u.ImpactCollider = b.gameObject.AddComponent<BoxCollider2D>();
+            On(t.OnStart, a, "通用_设置移速", "");
+            On(t.OnUpdate, a, "通用_Update_移动_带方向");
+            On(t.OnUpdate, t, "通用_增加使用次数");
+            t.JudgeOnUpdate.Add(new BoolUnityEvent { target = a, methodName = "Judge_死亡_反" });
+            On(u.OnUpdate, b, "通用_死亡");
+            u.JudgeOnUpdate.Add(new BoolUnityEvent { target = b, methodName = "Judge_死亡_正" });
+            c.transform.rotation = Quaternion.Euler(0, 0, 90);
+            On(c.myself.OnStart, c, "OnStart_上下来回", "1,0,0.1");
+        });
+        // The patrol's height signed by its facing: out and flipped, back, out again.
+        float C() => System.MathF.Round(c.transform.position.y * c.transform.localScale.x, 2);
+        Engine.Frames(5);
+        var y = C();
+        Assert.False(b.DuDuBird);
+        Engine.Frames(5);
+        var z = C();
+        Engine.Frames(5);
+        Assert.Equal(new[] { -6f, 5, -6 }, new[] { y, z, C() });
+        Engine.Frames(5);
+        Assert.True(b.DuDuBird);
+        Assert.Equal(15, a.myself.RunNumber);
+        Assert.Equal(new Vector2(-1.7f, 0), a.myself.WalkSpeed);
+        Assert.Equal(7.5f, a.transform.position.x, 3);
+        Assert.True(M.WalkSpeed.x < 0 && M.transform.localScale.x < 0);
+    }
 }

@@ -26,7 +26,7 @@ public class TrapTests : GameTest
     }
     static int I(NormalAnimation a) => a.Animation.IndexOf(a.GetComponent<SpriteRenderer>().sprite);
     static void On(UnityEngine.Events.UnityEvent e, Object t, string m, object a = null) => e.AddPersistentListener(t, m, a);
-    static BoolUnityEvent J(Object t, string m, object a) => new BoolUnityEvent { target = t, methodName = m, arguments = new[] { a } };
+    static BoolUnityEvent J(Object t, string m, params object[] a) => new BoolUnityEvent { target = t, methodName = m, arguments = a };
     static Transform[] C(string n) => Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith(n)).ToArray();
     static void F(int n) => Engine.Frames(n);
     static Vector3 P(Component c) => c.transform.position;
@@ -229,5 +229,50 @@ public class TrapTests : GameTest
         Assert.True(Brick.IsUse);
         Assert.True(b == null && p == null && l);
         Assert.Equal(0, I(l));
+    }
+
+    [Fact]
+    public void J14_Only_a_hit_from_below_and_other_judges()
+    {
+        Traps u = null, s = null, d = null;
+        Traps H(float x, float y)
+        {
+            var t = Box("H", x, y, 1, 1).gameObject.AddComponent<Traps>();
+            On(t.从下方碰撞, t, "通用_增加使用次数");
+            t.TriggerCollider = t.GetComponent<Collider2D>();
+            return t;
+        }
+        L(() =>
+        {
+            u = H(0, 3.5f); s = H(1.2f, .5f); d = H(-3, .5f);
+            Box("子弹", -3, 3, 1, 1).gameObject.AddComponent<Rigidbody2D>();
+            u.JudgeOnImpact.Add(J(u, "Judge_使用次数_正", 1));
+            On(u.OnImpact, u, "通用_IsUsetoTrue");
+            s.JudgeOnImpact.Add(J(s, "Judge_是否是地面"));
+            d.JudgeOnImpact.AddRange(new[] { J(d, "Judge_是否是地面"), J(d, "Judge_是否是子弹") });
+            foreach (var t in new[] { s, d }) On(t.OnImpact, t, "通用_OnAnimationOver_删除触发器");
+            d.MyRigidbody2D = d.gameObject.AddComponent<Rigidbody2D>();
+            d.MyRigidbody2D.bodyType = RigidbodyType2D.Static;
+            On(d.OnImpact, d, "通用_重力出现");
+        });
+        Hold(KeyCode.D, 10);
+        Hold(KeyCode.Space, 20);
+        Assert.Equal(new[] { 1, 0, 0 }, new[] { u, s, d }.Select(t => t.RunNumber));
+        Assert.True(u.IsUse && s.TriggerCollider.enabled && !d.TriggerCollider.enabled);
+        Assert.Equal(RigidbodyType2D.Dynamic, d.MyRigidbody2D.bodyType);
+    }
+
+    [Fact]
+    public void J15_Appears_when_the_player_enters()
+    {
+        SpriteRenderer r = null;
+        L(() =>
+        {
+            var t = T(0, .5f, 1);
+            var k = K(t);
+            (r = k.spriter = t.gameObject.AddComponent<SpriteRenderer>()).color = Color.black;
+            On(t.OnTrigger, k, "Istrigger_出现");
+        });
+        Assert.Equal(Color.white, r.color);
     }
 }
