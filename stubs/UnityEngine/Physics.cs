@@ -138,7 +138,6 @@ namespace UnityEngine
                     }
             }
 
-            colliders = Colliders();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
