@@ -282,7 +282,8 @@ public class bullet : MonoBehaviour
         switch (select)
         {
             case BulletStyle.普通子弹:
-                // The tag is read when this runs; 添加子弹 runs it at each impact.
+                // The tag is read when this runs. 添加子弹 runs once, from Init; the default handler
+                // it registers runs this again at each impact.
                 switch (HealthCollidObj?.gameObject.tag)
                 {
                     case "Player":

@@ -112,7 +112,6 @@ namespace BehaviorDesigner.Runtime.Tasks
     public abstract class Task
     {
         public GameObject gameObject;
-        public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public virtual void OnStart() { }
         public virtual TaskStatus OnUpdate() => TaskStatus.Success;

@@ -237,6 +237,9 @@ public class BossTests : GameTest
         Assert.Equal(RigidbodyType2D.Dynamic, T(u).MyRigidbody2D.bodyType);
         Engine.Frames(50);
         Assert.True(u.Helicopter.animator.GetCurrentAnimatorStateInfo(0).IsName("HammerBegin") && T(u).WalkSpeed.x == -10 && u.transform.localScale.x > 0);
+        u.UU锤子翻转();
+        Engine.Frames(25);
+        Assert.Equal(new Vector2(-14.142136f, -14.142136f), T(u).MyRigidbody2D.velocity);
     }
 
     static void Wire(Component c, string m, bool u = false) => (u ? T(c).OnUpdate : T(c).OnStart).AddPersistentListener(c, m);

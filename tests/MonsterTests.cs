@@ -28,8 +28,9 @@ public class MonsterTests : GameTest
     public void J16_Chestnut_walks_and_hurts_the_player_walking_into_it()
     {
         At(3);
+        (M.TriggerCollider = M.gameObject.AddComponent<BoxCollider2D>()).isTrigger = true;
         Engine.Frames(10);
-        Assert.Equal(2.626f, M.transform.position.x, 3);
+        Assert.Equal(new Vector3(2.626f, 0), M.transform.position);
         Input.SetKey(KeyCode.D, true);
         Engine.Frames(20);
         Assert.Equal(2, P.CurrentHealth);

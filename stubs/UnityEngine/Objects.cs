@@ -61,7 +61,6 @@ namespace UnityEngine
         /// <summary>False for assets and destroyed objects, as they are outside every scene.</summary>
         public bool activeInHierarchy => !destroyed && activeFlag && !transform.root.gameObject.asset
             && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        internal bool IsAsset => transform.root.gameObject.asset;
 
         public void SetActive(bool value)
         {
@@ -308,6 +307,4 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }

@@ -14,7 +14,11 @@ namespace UnityEngine
         [SerializeField] RigidbodyConstraints2D m_Constraints;
         public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
         public float mass { get => m_Mass; set => m_Mass = value; }
-        public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
+        public RigidbodyType2D bodyType
+        {
+            get => m_BodyType;
+            set { m_BodyType = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; }
+        }
         public RigidbodyConstraints2D constraints { get => m_Constraints; set => m_Constraints = value; }
         /// <summary>Changes the velocity at once, as one step of the force would.</summary>
         public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
@@ -37,7 +41,6 @@ namespace UnityEngine
                     new Vector3(Math.Abs(BoxSize.x * s.x), Math.Abs(BoxSize.y * s.y), 0));
             }
         }
-        internal bool Live => enabled && gameObject.activeInHierarchy;
     }
 
     public class BoxCollider2D : Collider2D
@@ -64,7 +67,6 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public ContactPoint2D[] contacts { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit2D
@@ -113,8 +115,7 @@ namespace UnityEngine
                 if (joint != null && joint.enabled) continue;
                 body.velocity += gravity * body.gravityScale * Time.fixedDeltaTime;
                 body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
-                var own = colliders.Where(c => c.gameObject == body.gameObject).ToList();
-                if (own.Any(c => c.isTrigger)) continue;
+                var own = colliders.Where(c => c.gameObject == body.gameObject && !c.isTrigger).ToList();
                 foreach (var mine in own)
                     foreach (var other in colliders)
                     {
@@ -184,13 +185,10 @@ namespace UnityEngine
             var normal = py <= px ? new Vector2(0, Mathf.Sign(r.center.y - o.center.y)) : new Vector2(Mathf.Sign(r.center.x - o.center.x), 0);
             var point = new Vector2((Math.Max(r.min.x, o.min.x) + Math.Min(r.max.x, o.max.x)) / 2,
                 (Math.Max(r.min.y, o.min.y) + Math.Min(r.max.y, o.max.y)) / 2);
-            Vector2 vr = receiver.destroyed ? Vector2.zero : receiver.GetComponent<Rigidbody2D>()?.velocity ?? Vector2.zero;
-            Vector2 vo = other.destroyed ? Vector2.zero : other.GetComponent<Rigidbody2D>()?.velocity ?? Vector2.zero;
             return new Collision2D
             {
                 collider = other,
-                contacts = new[] { new ContactPoint2D { normal = normal, point = point } },
-                relativeVelocity = vo - vr
+                contacts = new[] { new ContactPoint2D { normal = normal, point = point } }
             };
         }
 

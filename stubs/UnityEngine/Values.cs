@@ -173,9 +173,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Infinity = float.PositiveInfinity;
-        public const float PI = (float)Math.PI;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         /// <summary>1 for zero and above, as Unity's.</summary>
         public static float Sign(float f) => f >= 0 ? 1 : -1;
@@ -232,5 +230,5 @@ namespace UnityEngine
 
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { None = 0, FreezeRotation = 4 }
 }
