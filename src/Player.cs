@@ -109,10 +109,14 @@ bool IsOneGround;
                 {
                     IsOneGround = true;
                 }
+                else
+                {
+                    IsOneGround = false;
+                }
             }
             else
             {
-                // Both flags clear together only on the frame the player leaves the ground.
+                // Both flags clear together on the frame the player leaves the ground.
                 if (IsGround)
                 {
                     IsGround = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
@@ -212,7 +213,7 @@ public class Traps : MonoBehaviour
         // A bounce already running is not restarted, so repeated hits cannot stack.
         if (BrickBounce == null)
         {
-            BrickBounce = MyTools.抛物线(transform.position, transform.position + new Vector3(0, float.Parse(DataArray[0]), 0), transform.position, (float.Parse(DataArray[1])), transform);
+            BrickBounce = MyTools.抛物线(transform.position, transform.position + new Vector3(0, float.Parse(DataArray[0], CultureInfo.InvariantCulture), 0), transform.position, (float.Parse(DataArray[1], CultureInfo.InvariantCulture)), transform);
             BrickBounce.OnKill(() => {
                 if (RunboolFunc(JudgeOnAnimationOver))
                 {
@@ -232,7 +233,7 @@ public class Traps : MonoBehaviour
         if (Direction.Length <= 0)
             Direction = "0,0,0";
         string[] DataArray = Direction.Split(",");
-        transform.DOLocalMove(transform.localPosition+new Vector3(float.Parse(DataArray[0]), float.Parse(DataArray[1])), float.Parse(DataArray[2])).OnComplete(() => {
+        transform.DOLocalMove(transform.localPosition+new Vector3(float.Parse(DataArray[0], CultureInfo.InvariantCulture), float.Parse(DataArray[1], CultureInfo.InvariantCulture)), float.Parse(DataArray[2], CultureInfo.InvariantCulture)).OnComplete(() => {
             if (RunboolFunc(JudgeOnAnimationOver))
             {
                 OnAnimationOver.Invoke();
@@ -255,7 +256,7 @@ public class Traps : MonoBehaviour
             if (Direction.Length <= 0)
                 Direction = "0,-3";
             string[] DataArray = Direction.Split(",");
-            Vector3 MoveVector = new Vector3(float.Parse(DataArray[0]), float.Parse(DataArray[1]));
+            Vector3 MoveVector = new Vector3(float.Parse(DataArray[0], CultureInfo.InvariantCulture), float.Parse(DataArray[1], CultureInfo.InvariantCulture));
             if (HealthCollider)
             {
 

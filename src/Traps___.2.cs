@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DarkTonic.MasterAudio;
 using UnityEngine;
+using System.Globalization;
 
 public class Traps_砖块 : MonoBehaviour
 {
@@ -75,7 +76,7 @@ public class Traps_砖块 : MonoBehaviour
     public void 通用_OnTriggerStay_进入移动(string Direction)
     {
         string[] Dirction = Direction.Split(',');
-        transform.Translate(new Vector3(float.Parse(Dirction[0]), float.Parse(Dirction[1]), float.Parse(Dirction[2])) * Time.deltaTime);
+        transform.Translate(new Vector3(float.Parse(Dirction[0], CultureInfo.InvariantCulture), float.Parse(Dirction[1], CultureInfo.InvariantCulture), float.Parse(Dirction[2], CultureInfo.InvariantCulture)) * Time.deltaTime);
     }
     public void OnTrigger_砖块问号(string Thing)
     {
@@ -129,12 +130,12 @@ public class Traps_砖块 : MonoBehaviour
                 Information = "0,1.5,1";
             }
             string[] AllInformation = Information.Split(',');
-            float PosX = float.Parse(AllInformation[0]);
-            float PosY = float.Parse(AllInformation[1]);
-            float SecondDown = float.Parse(AllInformation[2]);
+            float PosX = float.Parse(AllInformation[0], CultureInfo.InvariantCulture);
+            float PosY = float.Parse(AllInformation[1], CultureInfo.InvariantCulture);
+            float SecondDown = float.Parse(AllInformation[2], CultureInfo.InvariantCulture);
             // The offset is turned by the local rotation, so a tilted brick moves along its own
             // axes; loops forever. The default is 0,1.5,1.
-            DOTween.Sequence().Append(transform.DOLocalMove(transform.localPosition + transform.localRotation * new Vector3(PosX, PosY), SecondDown)).SetEase(Ease.InOutQuad)
+            DOTween.Sequence().Append(transform.DOLocalMove(transform.localPosition + transform.localRotation * new Vector3(PosX, PosY), SecondDown).SetEase(Ease.InOutQuad))
                 .Append(transform.DOLocalMove(transform.localPosition, SecondDown).SetEase  (Ease.InOutQuad)).SetLoops(-1);
         }
     }
@@ -147,8 +148,8 @@ public class Traps_砖块 : MonoBehaviour
                 Information = "1,3";
             }
             string[] AllInformation = Information.Split(',');
-            float Force = float.Parse(AllInformation[0]);
-            float AccomplishTime = float.Parse(AllInformation[1]);
+            float Force = float.Parse(AllInformation[0], CultureInfo.InvariantCulture);
+            float AccomplishTime = float.Parse(AllInformation[1], CultureInfo.InvariantCulture);
             // time swings between 0 and AccomplishTime, reversing direction at each end. With
             // "1,3" it moves up for about three seconds, then back down.
             if (time > AccomplishTime)

@@ -1,5 +1,6 @@
 using Siccity.Callback;
 using System;
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Events;
@@ -36,14 +37,14 @@ public class Traps_怪物 : MonoBehaviour
         // The return target is the localPosition captured when the sequence is built, so the loop
         // always ends at the start point.
         q.Append(
-             transform.DOLocalMove(transform.localPosition + transform.localRotation * new Vector3(float.Parse(infomations[0]), float.Parse(infomations[1]), 0), float.Parse(infomations[2]), false)
+             transform.DOLocalMove(transform.localPosition + transform.localRotation * new Vector3(float.Parse(infomations[0], CultureInfo.InvariantCulture), float.Parse(infomations[1], CultureInfo.InvariantCulture), 0), float.Parse(infomations[2], CultureInfo.InvariantCulture), false)
             .SetEase(Ease.Linear)
             .OnComplete(() =>
             {
                 // Reaching the far end flips the sprite to face negative x; returning home
                 // restores positive x.
                 transform.localScale = new Vector3(-MyTools.GetAbs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
-            })).Append(transform.DOLocalMove(transform.localPosition, float.Parse(infomations[2]), false)
+            })).Append(transform.DOLocalMove(transform.localPosition, float.Parse(infomations[2], CultureInfo.InvariantCulture), false)
             .SetEase(Ease.Linear)
             .OnComplete(() =>
             {
@@ -93,7 +94,7 @@ public class Traps_怪物 : MonoBehaviour
             Direction = "-1.7,0";
         }
         var Speed = Direction.Split(',');
-        var walkSpeed = new Vector2(float.Parse(Speed[0]), float.Parse(Speed[1]));
+        var walkSpeed = new Vector2(float.Parse(Speed[0], CultureInfo.InvariantCulture), float.Parse(Speed[1], CultureInfo.InvariantCulture));
         myself.WalkSpeed = walkSpeed;
     }
     /// <summary>
@@ -159,7 +160,8 @@ public class Traps_怪物 : MonoBehaviour
     /// </summary>
     public void 通用_渡渡鸟()
     {
-        myself.ImpactCollider.enabled = !myself.ImpactCollider.enabled;
+        if (myself.ImpactCollider)
+            myself.ImpactCollider.enabled = !myself.ImpactCollider.enabled;
         DuDuBird = !DuDuBird;
 
         myself.Stop = !myself.Stop;

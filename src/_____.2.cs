@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DarkTonic.MasterAudio;
 using UnityEngine;
+using System.Globalization;
 
 public class 飞碟的激光 : MonoBehaviour
 {
@@ -67,9 +68,9 @@ public class 飞碟的激光 : MonoBehaviour
         string[] getspeed = Direction.Split(',');
         // Tweens Angle to field 0 over field 1 seconds, waits field 2 seconds, then tweens it back
         // to 0 over field 3; an empty string becomes "0,0,0,0", and fewer than four fields throws.
-        DOTween.To(() => Angle, (X) => Angle = X, float.Parse(getspeed[0]), float.Parse(getspeed[1])).OnComplete(
-            () => DOTween.Sequence().AppendInterval(float.Parse(getspeed[2])).AppendCallback(
-                () => DOTween.To(() => Angle, (X) => Angle = X, 0, float.Parse(getspeed[3]))));
+        DOTween.To(() => Angle, (X) => Angle = X, float.Parse(getspeed[0], CultureInfo.InvariantCulture), float.Parse(getspeed[1], CultureInfo.InvariantCulture)).OnComplete(
+            () => DOTween.Sequence().AppendInterval(float.Parse(getspeed[2], CultureInfo.InvariantCulture)).AppendCallback(
+                () => DOTween.To(() => Angle, (X) => Angle = X, 0, float.Parse(getspeed[3], CultureInfo.InvariantCulture))));
     }
     public void 激光延迟关(float time)
     {
@@ -110,7 +111,7 @@ public class 飞碟的激光 : MonoBehaviour
                     // The signed angle from the current beam to that aim point is the rotation the
                     // sweep must add.
                     float refer = Vector2.SignedAngle(Vector3.Normalize(Point2 - (Vector2)point1.position), pos2);
-                    激光角度(refer + ",0.3,1,1");
+                    激光角度(refer.ToString(CultureInfo.InvariantCulture) + ",0.3,1,1");
                     DOTween.Sequence().AppendInterval(4).AppendCallback(() =>
                     {
                         // stop freezes the drawn end point so the beam no longer follows the

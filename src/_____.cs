@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine.Events;
 
@@ -16,13 +17,13 @@ public class 怪物_板栗 : MonoBehaviour
             Information = "1,-1";
         }
         var values = Information.Split(',');
-        if (myself.myself.HealthCollider?.player?.Size > float.Parse(values[0]))
+        if (myself.myself.HealthCollider?.player?.Size > float.Parse(values[0], CultureInfo.InvariantCulture))
         {
             float Scale_y = 0;
             myself.myself.HealthCollider.player.Mini_Jump();
             // Damage is factor × (Size − 1) × 20; at Size 2 with factor -1 that is -20. The squash
             // and recovery only happen while the returned value stays above 0.
-            if (myself.myself.MyHealth.Dodelta(float.Parse(values[1]) * (myself.myself.HealthCollider.player.Size - 1) * 20) > 0)
+            if (myself.myself.MyHealth.Dodelta(float.Parse(values[1], CultureInfo.InvariantCulture) * (myself.myself.HealthCollider.player.Size - 1) * 20) > 0)
             {
 
                 Scale_y = transform.localScale.y;
@@ -44,7 +45,7 @@ public class 怪物_板栗 : MonoBehaviour
         }
         else
         {
-            myself.myself.HealthCollider?.player.Mini_Jump();
+            myself.myself.HealthCollider?.player?.Mini_Jump();
         }
         return;
     }

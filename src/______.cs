@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using BehaviorDesigner.Runtime;
 using DG.Tweening;
 using DarkTonic.MasterAudio;
@@ -55,9 +56,9 @@ public class 怪物_直升机 : MonoBehaviour
         var infomations = Information.Split(',');
         // The horizontal speed sign is stored as the facing direction; the default "6,0,9" moves
         // right at 6 units per second.
-        FaceDirection = Mathf.Sign(float.Parse(infomations[0]));
+        FaceDirection = Mathf.Sign(float.Parse(infomations[0], CultureInfo.InvariantCulture));
         
-        transform.Translate(transform.localRotation * new Vector3(float.Parse(infomations[0]) * Time.deltaTime, float.Parse(infomations[1]) * Time.deltaTime, 0));
+        transform.Translate(transform.localRotation * new Vector3(float.Parse(infomations[0], CultureInfo.InvariantCulture) * Time.deltaTime, float.Parse(infomations[1], CultureInfo.InvariantCulture) * Time.deltaTime, 0));
         OnUpdate_锁定玩家();
         OnUpdate_ShootBullet();
     }

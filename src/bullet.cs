@@ -91,7 +91,9 @@ public class bullet : MonoBehaviour
              OnBulletFly.Invoke();
          }).OnKill(() =>
          {
-             OnOverShoot.Invoke();
+             // A hit has run the end effects already.
+             if (!iscollider)
+                 OnOverShoot.Invoke();
              // Killing the tween by any route (a hit, going off screen, or finishing) ends the
              // flight. A fresh bullet is then spawned while repeats remain, and the cap of 5
              // generations stops it from chaining without end.
@@ -516,7 +518,7 @@ public class bullet : MonoBehaviour
                     break;
             }
             // The order is damage first, then the impact handlers, then the end effects, and
-            // finally the tween kill. The kill calls OnOverShoot a second time through OnKill.
+            // finally the tween kill, whose OnKill leaves the end effects out after a hit.
             iscollider = true;
             Triger();
             OnBulletCollider.Invoke();

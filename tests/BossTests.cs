@@ -134,6 +134,7 @@ public class BossTests : GameTest
     public void J20_Final_attack_3_passes_sweep_off()
     {
         var l = In(Ufo);
+        CommaDecimals();
         Scenes.Player.myhealth.God = true;
         l.飞碟最后的攻击();
         Engine.Frames(460);

@@ -183,6 +183,7 @@ public class BulletTests : GameTest
         Scenes.Asset("炸弹子弹撞击");
         Load(() => { Scenes.Begin(); e = Target("Enemy"); });
         D.Damage = -2;
+        D.结束时 = L(C(爆炸)); // the end effect runs once a hit
         var b = Fire(10);
         Assert.Equal(6, e.CurrentHealth);
         Assert.False(On(b));
@@ -190,7 +191,7 @@ public class BulletTests : GameTest
         D.子弹类型 = BulletStyle.炸弹子弹;
         Fire(10);
         Assert.Equal(3, e.CurrentHealth);
-        Assert.Equal(1, N("炸弹子弹撞击"));
+        Assert.Equal(3, N("炸弹子弹撞击"));
     }
 
     [Fact]

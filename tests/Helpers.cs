@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using UnityEngine;
@@ -14,6 +15,7 @@ public abstract class GameTest
     protected GameTest()
     {
         Console.SetError(StdErr);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
         DOTween.KillAll();
         MasterAudio.Played.Clear();
@@ -31,6 +33,9 @@ public abstract class GameTest
         SceneManager.LoadScene(name);
         Engine.Frames(1);
     }
+
+    /// <summary>Reads and writes numbers with a decimal comma from here on.</summary>
+    protected static void CommaDecimals() => CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 
     /// <summary>Holds a key for n frames, then releases it for one.</summary>
     protected static void Hold(KeyCode key, int n)

@@ -192,6 +192,7 @@ public class MonsterTests : GameTest
     public void J16_Speed_facing_patrol_and_death_judges()
     {
         Traps_怪物 a = null, b = null, c = null;
+        CommaDecimals();
         void On(UnityEvent e, Object o, string m, object x = null) => e.AddPersistentListener(o, m, x);
         Load(() =>
         {
@@ -209,7 +210,6 @@ public class MonsterTests : GameTest
             g.transform.localScale = new Vector3(-1, 1, 1);
             var t = a.myself; var u = b.myself;
             t.MyHealth = u.MyHealth = g.AddComponent<Health>();
-            u.ImpactCollider = b.gameObject.AddComponent<BoxCollider2D>();
             On(t.OnStart, a, "通用_设置移速", "");
             On(t.OnUpdate, a, "通用_Update_移动_带方向");
             On(t.OnUpdate, t, "通用_增加使用次数");

@@ -35,6 +35,7 @@ public class PlayerTests : GameTest
             Scenes.Begin();
             Scenes.Box("Ledge", 0, 3.4f, 4, 0.2f);
             Scenes.Box("One", -2.5f, 1.4f, 5, 0.2f).tag = "OneGround";
+            Scenes.Box("Solid", 2.5f, 1.4f, 5, 0.2f);
             Scenes.Player.transform.position = new Vector3(0, 3.5f);
         });
         var p = Scenes.Player;
@@ -50,6 +51,12 @@ public class PlayerTests : GameTest
         Assert.Equal("jump2", MasterAudio.Played[2]);
         Engine.Frames(60);
         Assert.Equal(1.5f, p.transform.position.y, 3);
+        Hold(KeyCode.D, 30); // on to the solid box beside it: down + jump does not drop
+        Input.SetKey(KeyCode.S, true);
+        Hold(KeyCode.Space, 1);
+        Assert.False(box.isTrigger);
+        Input.SetKey(KeyCode.S, false);
+        Hold(KeyCode.A, 30);
         Input.SetKey(KeyCode.S, true);
         Hold(KeyCode.Space, 1);
         Assert.True(box.isTrigger);

@@ -72,6 +72,7 @@ public class TrapTests : GameTest
     public void J14_Bounce_once_at_a_time_move_carry()
     {
         Traps a = null, b = null, c = null;
+        CommaDecimals();
         L(() =>
         {
             a = T(0, 0.5f, 1); b = T(0, 9); c = T(0, 0.5f, 2);
