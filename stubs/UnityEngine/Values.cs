@@ -81,9 +81,9 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
         /// <summary>Turns about z, then x, then y, as Unity does.</summary>
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public static Quaternion Euler(Vector3 e) =>
             AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
+        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles
         {
             get
