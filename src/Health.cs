@@ -1,5 +1,4 @@
 using DarkTonic.MasterAudio;
-using System. Xml.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -217,7 +217,7 @@ bool IsOneGround;
         {
             Jump();
         }
-        else if (IsOneGround && Input.GetAxis("Vertical") < -0 && Input.GetButtonDown("Jump") && isjump <= 0)
+        else if (IsOneGround && Input.GetAxis("Vertical") < 0 && Input.GetButtonDown("Jump") && isjump <= 0)
         {
             GetComponent<PolygonCollider2D>().isTrigger = true;
 

@@ -288,7 +288,7 @@ public class Traps : MonoBehaviour
 
         // transmit is a comma list of prefab names; an item containing 随机 picks a random prop
         // instead.
-        if (transmit.Length > 0 && transmit.Length > 0)
+        if (transmit.Length > 0)
         {
             foreach (var item in transmit.Split(","))
             {
