@@ -90,7 +90,7 @@ public class GameCenter : MonoBehaviour
     /// </summary>
     public void MyDestroy(GameObject obj, float Delay = 0)
     {
-        var Se = DG.Tweening.DOTween.Sequence().AppendInterval(Delay).AppendCallback(() => {
+        DG.Tweening.DOTween.Sequence().AppendInterval(Delay).AppendCallback(() => {
             obj.SetActive(false);
             if (obj.transform.parent != null && obj.transform.parent.gameObject.name.Contains("Bullet"))
                 Destroy(obj.transform.parent.gameObject, 3);

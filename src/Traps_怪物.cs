@@ -94,8 +94,7 @@ public class Traps_怪物 : MonoBehaviour
             Direction = "-1.7,0";
         }
         var Speed = Direction.Split(',');
-        var walkSpeed = new Vector2(float.Parse(Speed[0], CultureInfo.InvariantCulture), float.Parse(Speed[1], CultureInfo.InvariantCulture));
-        myself.WalkSpeed = walkSpeed;
+        myself.WalkSpeed = new Vector2(float.Parse(Speed[0], CultureInfo.InvariantCulture), float.Parse(Speed[1], CultureInfo.InvariantCulture));
     }
     /// <summary>
     /// 血量到0触发
@@ -146,7 +145,7 @@ public class Traps_怪物 : MonoBehaviour
         transform.position += new Vector3(0, 1f);
         // Arc from the raised position, through a point 1 right and 4 up, to 2 right and 4 down,
         // over 1 second. The object is destroyed when the arc ends.
-        MyTools.抛物线(transform.position, (Vector3)((Vector2)transform.position + (Vector2.right * 1 + Vector2.up * 4)), (Vector3)((Vector2)transform.position + (Vector2.right * 2 + Vector2.down * 4)), 1, transform)
+        MyTools.抛物线(transform.position, (Vector2)transform.position + (Vector2.right * 1 + Vector2.up * 4), (Vector2)transform.position + (Vector2.right * 2 + Vector2.down * 4), 1, transform)
             .OnComplete(
             () =>
             {

@@ -119,16 +119,15 @@ public class bullet : MonoBehaviour
         }
         foreach (BulletFly_Struct m in BulletData.飞行时)
         {
-            BulletFly_Struct temple = m;
-            OnBulletFly.AddListener(Select_BulletFly(temple.bulletfly, temple.direction));
+            OnBulletFly.AddListener(Select_BulletFly(m.bulletfly, m.direction));
             // The rotating motion re-parents the bullet under a new pivot object, placed directly
             // above it at direction.y, or at 1.8 when that is 0. The fly action then moves and
             // spins that pivot.
-            if (temple.bulletfly == BulletFly.旋转运动)
+            if (m.bulletfly == BulletFly.旋转运动)
             {
                 GameObject A = new GameObject();
                 A.name = "Bullet";
-                A.transform.position = transform.position + new Vector3(0, temple.direction.y == 0 ? 1.8f : temple.direction.y, 0);
+                A.transform.position = transform.position + new Vector3(0, m.direction.y == 0 ? 1.8f : m.direction.y, 0);
                 transform.parent = A.transform;
             }
         }
@@ -144,8 +143,7 @@ public class bullet : MonoBehaviour
         // 碰撞时 holds nothing. That way exactly one impact handler is registered.
         if (i == 0 && 碰撞时.Count == 0)
         {
-            BulletStyle l = (BulletStyle)System.Enum.Parse(typeof(BulletStyle), BulletData.子弹类型.ToString());
-            OnBulletCollider.AddListener(() => Select_BulletCollider(l)());
+            OnBulletCollider.AddListener(() => Select_BulletCollider(BulletData.子弹类型)());
         }
     }
     /// <summary>

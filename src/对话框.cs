@@ -13,7 +13,7 @@ public class 对话框 : MonoBehaviour
     /// </summary>
     public  void SetWord(string Word)
     {
-        this.Text.text = Word;
+        Text.text = Word;
 
 
         // Size only shows if the SpriteRenderer uses sliced or tiled draw mode.

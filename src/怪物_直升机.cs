@@ -45,7 +45,7 @@ public class 怪物_直升机 : MonoBehaviour
          });
     }
     public void OnTrigger_下降() {
-        base.transform.DOMoveY(-6, 0.3f);
+        transform.DOMoveY(-6, 0.3f);
     }
     public void OnUpdate_飞越(string Information)
     {

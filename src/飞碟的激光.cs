@@ -29,7 +29,7 @@ public class 飞碟的激光 : MonoBehaviour
         {
             // Angle rotates the beam away from straight down about the object's forward axis.
             Vector2 CalPos = Quaternion.AngleAxis(Angle, transform.forward) * Vector2.down;
-            RaycastHit2D raycastHit2D = MyTools.CreateOffsetRaycast(point1.position, Vector2.zero, CalPos, Mathf.Infinity, (LayerMask)16448);
+            RaycastHit2D raycastHit2D = MyTools.CreateOffsetRaycast(point1.position, Vector2.zero, CalPos, Mathf.Infinity, 16448);
             line.SetPosition(0, point1.position);
             Point2 = raycastHit2D.point;
             // While stop is set, only the stored Point2 updates; the line end stays where it was.
@@ -107,7 +107,7 @@ public class 飞碟的激光 : MonoBehaviour
                     激光开();
                     // Aims three units ahead of the player in the facing direction, taken as a
                     // unit vector from the laser origin.
-                    Vector2 pos2 = ((Vector2)GameCenter.instance.GetPlayer.transform.position + (int)GameCenter.instance.GetPlayer.FaceDirection * Vector2.right * 3f - (Vector2)point1.position).normalized;
+                    Vector2 pos2 = ((Vector2)GameCenter.instance.GetPlayer.transform.position + GameCenter.instance.GetPlayer.FaceDirection * Vector2.right * 3f - (Vector2)point1.position).normalized;
                     // The signed angle from the current beam to that aim point is the rotation the
                     // sweep must add.
                     float refer = Vector2.SignedAngle(Vector3.Normalize(Point2 - (Vector2)point1.position), pos2);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's value types (UnityEngine), written from the callers in src/: vectors,
-// quaternions, colours, Mathf, Random, Bounds, Plane, LayerMask, KeyCode and the physics enums.
+// quaternions, colours, Mathf, Random, Bounds, Plane, KeyCode and the physics enums.
 using System;
 
 namespace UnityEngine
@@ -212,14 +212,6 @@ namespace UnityEngine
             distance = -(normal.x * inPoint.x + normal.y * inPoint.y + normal.z * inPoint.z);
         }
         public float GetDistanceToPoint(Vector3 p) => normal.x * p.x + normal.y * p.y + normal.z * p.z + distance;
-    }
-
-    [Serializable]
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 
     public enum KeyCode
