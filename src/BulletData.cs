@@ -29,42 +29,42 @@ public struct 子弹数据
     /// </summary>
     public static 子弹数据 CopyData(子弹数据 B)
     {
-        子弹数据 HH = new 子弹数据();
-        HH.Damage = B.Damage;
-        HH.FlyTime = B.FlyTime;
-        HH.MaxRepeat = B.MaxRepeat;
-        HH.Repeated = B.Repeated;
-        HH.FaceDirection = B.FaceDirection;
-        HH.IgnoreLayer = B.IgnoreLayer;
-        HH.AttackCD = B.AttackCD;
-        HH.Offset = B.Offset;
-        HH.攻击类型 = B.攻击类型;
-        HH.子弹类型 = B.子弹类型;
-        HH.开始时 = new List<CheckBullet_Struct>();
+        子弹数据 copy = new 子弹数据();
+        copy.Damage = B.Damage;
+        copy.FlyTime = B.FlyTime;
+        copy.MaxRepeat = B.MaxRepeat;
+        copy.Repeated = B.Repeated;
+        copy.FaceDirection = B.FaceDirection;
+        copy.IgnoreLayer = B.IgnoreLayer;
+        copy.AttackCD = B.AttackCD;
+        copy.Offset = B.Offset;
+        copy.攻击类型 = B.攻击类型;
+        copy.子弹类型 = B.子弹类型;
+        copy.开始时 = new List<CheckBullet_Struct>();
         if (B.开始时.Count > 0)
         {
             foreach (CheckBullet_Struct i in B.开始时)
             {
-                HH.开始时.Add(CheckBullet_Struct.Colone(i));
+                copy.开始时.Add(CheckBullet_Struct.Clone(i));
             }
         }
-        HH.飞行时 = new List<BulletFly_Struct>();
+        copy.飞行时 = new List<BulletFly_Struct>();
         if (B.飞行时.Count > 0)
         {
             foreach (BulletFly_Struct j in B.飞行时)
             {
-                HH.飞行时.Add(BulletFly_Struct.Colone(j));
+                copy.飞行时.Add(BulletFly_Struct.Clone(j));
             }
         }
-        HH.结束时 = new List<CheckBullet_Struct>();
+        copy.结束时 = new List<CheckBullet_Struct>();
         if (B.结束时.Count > 0)
         {
             foreach (CheckBullet_Struct k in B.结束时)
             {
-                HH.结束时.Add(CheckBullet_Struct.Colone(k));
+                copy.结束时.Add(CheckBullet_Struct.Clone(k));
             }
         }
-        return HH;
+        return copy;
     }
 }
 [System.Serializable]
@@ -72,12 +72,12 @@ public struct CheckBullet_Struct
 {
     public CheckBullet checkbullet;
     public Vector2 direction;
-    public static CheckBullet_Struct Colone(CheckBullet_Struct A)
+    public static CheckBullet_Struct Clone(CheckBullet_Struct A)
     {
-        CheckBullet_Struct Temple = new CheckBullet_Struct();
-        Temple.checkbullet = A.checkbullet;
-        Temple.direction = A.direction;
-        return Temple;
+        CheckBullet_Struct copy = new CheckBullet_Struct();
+        copy.checkbullet = A.checkbullet;
+        copy.direction = A.direction;
+        return copy;
     }
 }
 [System.Serializable]
@@ -85,11 +85,11 @@ public struct BulletFly_Struct
 {
     public BulletFly bulletfly;
     public Vector2 direction;
-    public static BulletFly_Struct Colone(BulletFly_Struct A)
+    public static BulletFly_Struct Clone(BulletFly_Struct A)
     {
-        BulletFly_Struct Temple = new BulletFly_Struct();
-        Temple.bulletfly = A.bulletfly;
-        Temple.direction = A.direction;
-        return Temple;
+        BulletFly_Struct copy = new BulletFly_Struct();
+        copy.bulletfly = A.bulletfly;
+        copy.direction = A.direction;
+        return copy;
     }
 }

@@ -51,7 +51,7 @@ public class Player : MonoBehaviour
     public int FaceDirection=1;
     [Tooltip("跳跃强度")]
     public Vector2 JumpStrenth = new Vector2(0,100);
-    int isjump;
+    int jumpCount;
     float input_horizontal;
  
     [Tooltip("身体大小")]
@@ -207,17 +207,17 @@ bool IsOneGround;
         }
 
         // Releasing Space while airborne cuts the rise short.
-        if (Input.GetKeyUp(KeyCode.Space)&& isjump > 0)
+        if (Input.GetKeyUp(KeyCode.Space)&& jumpCount > 0)
         {
             CancelJump();
         }
         // A plain jump needs vertical input not pointing down; down plus jump falls to the
         // drop-through branch instead.
-        if (Input.GetAxis("Vertical") >= 0 && Input.GetButtonDown("Jump") && isjump < MaxJumpCount)
+        if (Input.GetAxis("Vertical") >= 0 && Input.GetButtonDown("Jump") && jumpCount < MaxJumpCount)
         {
             Jump();
         }
-        else if (IsOneGround && Input.GetAxis("Vertical") < 0 && Input.GetButtonDown("Jump") && isjump <= 0)
+        else if (IsOneGround && Input.GetAxis("Vertical") < 0 && Input.GetButtonDown("Jump") && jumpCount <= 0)
         {
             GetComponent<PolygonCollider2D>().isTrigger = true;
 
@@ -269,7 +269,7 @@ bool IsOneGround;
         Myrigidbody2d.velocity = Vector2.zero;
 
         Myrigidbody2d.AddForce(JumpStrenth / 2);
-        isjump++;
+        jumpCount++;
 
 
     }
@@ -279,10 +279,10 @@ bool IsOneGround;
         Myanimator.Play("jump_before", 0, 0f);
         // Velocity is zeroed first so every jump, including double jumps, gives the same height.
         Myrigidbody2d.velocity = Vector2.zero;
-        isjump++;
+        jumpCount++;
         Myrigidbody2d.AddForce(JumpStrenth);
-        // isjump is already incremented, so 1 plays the first-jump sound and 2 or more the second.
-        if (isjump < 2)
+        // jumpCount is already incremented, so 1 plays the first-jump sound and 2 or more the second.
+        if (jumpCount < 2)
         {
             MasterAudio.PlaySoundAndForget("jump1");
         }
@@ -325,7 +325,7 @@ bool IsOneGround;
             // Any contact with near-zero vertical speed counts as landing and resets jumps.
             if (MyTools.GetAbs(Myrigidbody2d.velocity.y) <= .2f)
             {
-                isjump = 0;
+                jumpCount = 0;
                 Myanimator.Play("move");
             }
 
@@ -350,9 +350,9 @@ bool IsOneGround;
             {
                 // Walking off a ledge uses up one jump, so with MaxJumpCount 1 no jump remains in
                 // the air.
-                if (isjump == 0)
+                if (jumpCount == 0)
                 {
-                    isjump++;
+                    jumpCount++;
                 }
 
             }

@@ -197,15 +197,15 @@ public class bullet : MonoBehaviour
                     // -20, -10, 10 and 40 degrees, plus jitter.
                     if (Repeat >= 0 && ExternBulletData.Repeated < 2)
                     {
-                        float angel = -20 + Random.Range(-2f,2f);
+                        float angle = -20 + Random.Range(-2f,2f);
                         Vector2 beginpos = transform.position;
                         DOTween.Sequence().AppendCallback(() => {
-                            angel = -20 + Random.Range(-2f, 2f);
+                            angle = -20 + Random.Range(-2f, 2f);
                             for (int i = 0; i < 5; i++)
                             {
-                                GameObject B = Instantiate(GameCenter.instance.AllPrefab[ExternBulletData.子弹类型.ToString()], beginpos, Quaternion.AngleAxis(angel+Random.Range(-1f,1f), transform.forward));
+                                GameObject B = Instantiate(GameCenter.instance.AllPrefab[ExternBulletData.子弹类型.ToString()], beginpos, Quaternion.AngleAxis(angle+Random.Range(-1f,1f), transform.forward));
                                 B.GetComponent<bullet>().InitHaveFace(ExternBulletData);
-                                angel += i * 10;
+                                angle += i * 10;
 
                             }
                         }).AppendInterval(0.05f).SetLoops(2);

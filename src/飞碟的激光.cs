@@ -65,12 +65,12 @@ public class 飞碟的激光 : MonoBehaviour
             Direction = "0,0,0,0";
         }
 
-        string[] getspeed = Direction.Split(',');
+        string[] fields = Direction.Split(',');
         // Tweens Angle to field 0 over field 1 seconds, waits field 2 seconds, then tweens it back
         // to 0 over field 3; an empty string becomes "0,0,0,0", and fewer than four fields throws.
-        DOTween.To(() => Angle, (X) => Angle = X, float.Parse(getspeed[0], CultureInfo.InvariantCulture), float.Parse(getspeed[1], CultureInfo.InvariantCulture)).OnComplete(
-            () => DOTween.Sequence().AppendInterval(float.Parse(getspeed[2], CultureInfo.InvariantCulture)).AppendCallback(
-                () => DOTween.To(() => Angle, (X) => Angle = X, 0, float.Parse(getspeed[3], CultureInfo.InvariantCulture))));
+        DOTween.To(() => Angle, (X) => Angle = X, float.Parse(fields[0], CultureInfo.InvariantCulture), float.Parse(fields[1], CultureInfo.InvariantCulture)).OnComplete(
+            () => DOTween.Sequence().AppendInterval(float.Parse(fields[2], CultureInfo.InvariantCulture)).AppendCallback(
+                () => DOTween.To(() => Angle, (X) => Angle = X, 0, float.Parse(fields[3], CultureInfo.InvariantCulture))));
     }
     public void 激光延迟关(float time)
     {
