@@ -66,7 +66,7 @@ public class BossTests : GameTest
     static int Played(string s) => MasterAudio.Played.Count(p => p == s);
 
     [Fact]
-    public void J19_Flyover_aims_and_shoots_with_cooldown()
+    public void Flyover_aims_and_shoots_with_cooldown()
     {
         var h = In(() => Heli(-4, 3));
         T(h).OnUpdate.AddPersistentListener(h, "OnUpdate_飞越", "1,0");
@@ -77,7 +77,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J19_Shot_starts_arm_cd_alien_random_cd()
+    public void Shot_starts_arm_cd_alien_random_cd()
     {
         Transform n = null;
         var h = In(() =>
@@ -105,7 +105,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J19_Deaths_spawn()
+    public void Deaths_spawn()
     {
         var (h, k) = In(() => (Heli(-4, 3), Heli(4, 3)));
         T(h).MyHealth.OnDie.AddPersistentListener(h, "飞机_死亡");
@@ -120,7 +120,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J20_Beam_by_Angle_kills_layer_14()
+    public void Beam_by_Angle_kills_layer_14()
     {
         var l = In(Ufo);
         Assert.Equal(new Vector3(-3, 0), l.line.GetPosition(1));
@@ -131,7 +131,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J20_Final_attack_3_passes_sweep_off()
+    public void Final_attack_3_passes_sweep_off()
     {
         var l = In(Ufo);
         CommaDecimals();
@@ -150,7 +150,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J20_Death_spawns_and_skips_sweep()
+    public void Death_spawns_and_skips_sweep()
     {
         var l = In(Ufo);
         Scenes.Player.myhealth.God = true;
@@ -164,7 +164,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J21_Tree_plays_arrow_rain_of_20()
+    public void Tree_plays_arrow_rain_of_20()
     {
         var u = In(() => Boss(-3, 3));
         var t = new PlayAnimation { Animationname = new SharedString { Value = "arrow" }, gameObject = u.gameObject };
@@ -181,7 +181,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J21_Attacks_if_idle_clear_in_10_8_4_5_s()
+    public void Attacks_if_idle_clear_in_10_8_4_5_s()
     {
         var u = In(() => Boss(-3, 3));
         var e = new System.IO.StringWriter();
@@ -205,7 +205,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J21_Defeat_once_to_level_complete()
+    public void Defeat_once_to_level_complete()
     {
         var u = In(() => Boss(4, 3));
         T(u).JudgeOnUpdate.Add(new BoolUnityEvent { target = u.Myself, methodName = "Judge_死亡_正" });
@@ -220,7 +220,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J21_Walk_turn_dive_hammer_back()
+    public void Walk_turn_dive_hammer_back()
     {
         var u = In(() =>
         {
@@ -248,7 +248,7 @@ public class BossTests : GameTest
     static bool Anim(UU u, string s) => u.Helicopter.animator.GetCurrentAnimatorStateInfo(0).IsName(s);
 
     [Fact]
-    public void J21_Dialogue_bar_and_facing()
+    public void Dialogue_bar_and_facing()
     {
         var (u, k) = In(() =>
         {
@@ -287,7 +287,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J21_Hammer_and_skill_end()
+    public void Hammer_and_skill_end()
     {
         var u = In(() => Boss(-3, 3));
         var (r, t) = (T(u).MyRigidbody2D, u.transform);
@@ -314,7 +314,7 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void J19_Events_and_judges()
+    public void Events_and_judges()
     {
         var (a, b) = In(() =>
         {

@@ -40,7 +40,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J06_Holding_J_fires_from_ShootPos_by_facing()
+    public void Holding_J_fires_from_ShootPos_by_facing()
     {
         Load();
         Input.SetKey(KeyCode.A, true);
@@ -60,7 +60,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J06_Cooldown_clamped_to_0_1_and_100()
+    public void Cooldown_clamped_to_0_1_and_100()
     {
         Load();
         D.AttackCD = -5;
@@ -72,7 +72,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J07_Straight_flight_for_the_summed_time_then_removed()
+    public void Straight_flight_for_the_summed_time_then_removed()
     {
         Load();
         D.FlyTime = -0.7f;
@@ -84,7 +84,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J07_Sine_rotating_growing_and_homing_flights()
+    public void Sine_rotating_growing_and_homing_flights()
     {
         Load(() => { Scenes.Make("Target", 3, 4, 19).AddComponent<BoxCollider2D>(); Scenes.Begin(); });
         bullet Shot(params BulletFly[] f) { D.飞行时 = f.Select(x => F(x)).ToList(); return Fire(); }
@@ -104,7 +104,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J07_FlyTime_clamped_to_0_05_and_10_and_out_of_view_removed()
+    public void FlyTime_clamped_to_0_05_and_10_and_out_of_view_removed()
     {
         Load();
         D.FlyTime = -1;
@@ -124,7 +124,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J08_Force_by_facing_gravity_settings_and_explosion()
+    public void Force_by_facing_gravity_settings_and_explosion()
     {
         Scenes.Asset("炸弹子弹撞击");
         Load();
@@ -145,7 +145,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J08_Repeats_splits_and_S_spread_stop_at_their_generation()
+    public void Repeats_splits_and_S_spread_stop_at_their_generation()
     {
         Pre.StartSound.laserSound = "s";
         Load();
@@ -176,7 +176,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J09_Hits_deal_the_summed_damage_by_trigger_and_collision()
+    public void Hits_deal_the_summed_damage_by_trigger_and_collision()
     {
         Health e = null;
         Make("炸弹子弹", false);
@@ -195,7 +195,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J09_Immune_bodies_and_bodies_without_Health_take_nothing()
+    public void Immune_bodies_and_bodies_without_Health_take_nothing()
     {
         Health e = null;
         Load(() => { Scenes.Begin(); e = Target("Enemy"); });
@@ -209,7 +209,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J09_Impact_effects_by_style()
+    public void Impact_effects_by_style()
     {
         Health e = null;
         Make("火焰子弹");
@@ -237,7 +237,7 @@ public class BulletTests : GameTest
     }
 
     [Fact]
-    public void J29_Fire_bullet_speed_clamped_after_a_collision_and_turned()
+    public void Fire_bullet_speed_clamped_after_a_collision_and_turned()
     {
         var b = Make("火焰子弹", false);
         Scenes.Asset("火焰子弹撞击");

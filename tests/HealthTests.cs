@@ -4,7 +4,7 @@ using Xunit;
 public class HealthTests : GameTest
 {
     [Fact]
-    public void J10_Damage_heal_God_and_OnDie_once()
+    public void Damage_heal_God_and_OnDie_once()
     {
         Health health = null;
         int deaths = 0;
@@ -31,7 +31,7 @@ public class HealthTests : GameTest
     }
 
     [Fact]
-    public void J10_OnDie_needs_an_inspector_listener()
+    public void OnDie_needs_an_inspector_listener()
     {
         Health health = null;
         Load(() => health = Scenes.Make("Body", 0, 0).AddComponent<Health>());

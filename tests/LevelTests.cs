@@ -24,7 +24,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J03_Camera_snaps_to_the_player_and_follows()
+    public void Camera_snaps_to_the_player_and_follows()
     {
         Load(() =>
         {
@@ -40,7 +40,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J22_PlayAnimation_runs_until_IsAttack_clears()
+    public void PlayAnimation_runs_until_IsAttack_clears()
     {
         UU u = null;
         Load(() => u = Boss());
@@ -56,7 +56,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void J23_Boss_defeat_completes_the_level()
+    public void Boss_defeat_completes_the_level()
     {
         UU u = null;
         Load(() =>

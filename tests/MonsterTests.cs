@@ -25,7 +25,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J16_Chestnut_walks_and_hurts_the_player_walking_into_it()
+    public void Chestnut_walks_and_hurts_the_player_walking_into_it()
     {
         At(3);
         (M.TriggerCollider = M.gameObject.AddComponent<BoxCollider2D>()).isTrigger = true;
@@ -37,7 +37,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J16_Turns_at_walls_and_ledges()
+    public void Turns_at_walls_and_ledges()
     {
         At(-4);
         var c = Object.Instantiate(M.gameObject, new Vector3(28.5f, 0), Quaternion.identity).GetComponent<Traps>();
@@ -49,7 +49,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J16_Stun_toggles_in_pairs_and_blocks_contact_damage()
+    public void Stun_toggles_in_pairs_and_blocks_contact_damage()
     {
         Load(() =>
         {
@@ -71,7 +71,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J16_Death_arc_ends_in_OnAnimationOver_and_removal()
+    public void Death_arc_ends_in_OnAnimationOver_and_removal()
     {
         At(3, 2.6f, 1.3f);
         int over = 0;
@@ -93,7 +93,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J17_Big_player_stomps_and_squashes_the_chestnut_for_1s()
+    public void Big_player_stomps_and_squashes_the_chestnut_for_1s()
     {
         At(3, 2.6f, 1.3f, 30);
         Scenes.Player.Size = 2;
@@ -110,7 +110,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J17_Small_player_on_top_only_bounces()
+    public void Small_player_on_top_only_bounces()
     {
         At(3, 2.8f, 1.3f);
         Engine.Frames(6);
@@ -120,7 +120,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J18_Piranha_aims_lunges_and_clamps_head_height_after_cooldown()
+    public void Piranha_aims_lunges_and_clamps_head_height_after_cooldown()
     {
         Traps_怪物 w = null;
         LineRenderer l = null;
@@ -163,7 +163,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J18_Caterpillar_above_the_player_becomes_a_butterfly()
+    public void Caterpillar_above_the_player_becomes_a_butterfly()
     {
         Scenes.Asset("蝴蝶2");
         Scenes.Asset("烟雾");
@@ -189,7 +189,7 @@ public class MonsterTests : GameTest
     }
 
     [Fact]
-    public void J16_Speed_facing_patrol_and_death_judges()
+    public void Speed_facing_patrol_and_death_judges()
     {
         Traps_怪物 a = null, b = null, c = null;
         CommaDecimals();

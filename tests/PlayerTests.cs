@@ -5,7 +5,7 @@ using Xunit;
 public class PlayerTests : GameTest
 {
     [Fact]
-    public void J04_Walk_faces_stops_at_the_wall_and_Stop_freezes()
+    public void Walk_faces_stops_at_the_wall_and_Stop_freezes()
     {
         Load();
         var p = Scenes.Player;
@@ -28,7 +28,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J05_Jump_count_cut_ledge_and_OneGround_drop()
+    public void Jump_count_cut_ledge_and_OneGround_drop()
     {
         Load(() =>
         {
@@ -69,7 +69,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J12_Ground_hurts_on_contact_and_stay_Enmeybulley_hits_and_hides()
+    public void Ground_hurts_on_contact_and_stay_Enmeybulley_hits_and_hides()
     {
         Health h = null;
         GameObject shot = null;

@@ -9,7 +9,7 @@ public class SceneFlowTests : GameTest
     static string Scene => SceneManager.GetActiveScene().name;
 
     [Fact]
-    public void J01_Title_screen_fall_into_water_reloads_onto_BeginGame_starts()
+    public void Title_screen_fall_into_water_reloads_onto_BeginGame_starts()
     {
         Load("JoinGame");
         var m = Scenes.MiniPlayer;
@@ -29,7 +29,7 @@ public class SceneFlowTests : GameTest
     }
 
     [Fact]
-    public void J02_Flying_prop_turns_drifts_then_loads_Begin()
+    public void Flying_prop_turns_drifts_then_loads_Begin()
     {
         feichu1 f = null;
         Load(() => f = Scenes.Make("feichu1", 0, 0).AddComponent<feichu1>());
@@ -43,7 +43,7 @@ public class SceneFlowTests : GameTest
     }
 
     [Fact]
-    public void J11_R_without_GameCenter_loads_Begin_R_there_kills_and_restarts_once()
+    public void R_without_GameCenter_loads_Begin_R_there_kills_and_restarts_once()
     {
         SaveCollect save = null;
         Load(() => { Scenes.JoinGame(); save = Scenes.Make("Save", 0, 0).AddComponent<SaveCollect>(); });
@@ -67,7 +67,7 @@ public class SceneFlowTests : GameTest
     }
 
     [Fact]
-    public void J13_Bullet_activates_SavePoint_restart_puts_player_there()
+    public void Bullet_activates_SavePoint_restart_puts_player_there()
     {
         Load(() =>
         {
@@ -90,7 +90,7 @@ public class SceneFlowTests : GameTest
     }
 
     [Fact]
-    public void J13_Only_a_player_bullet_of_higher_order_saves()
+    public void Only_a_player_bullet_of_higher_order_saves()
     {
         Load();
         void Shot(string name, string tag)

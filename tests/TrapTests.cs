@@ -33,7 +33,7 @@ public class TrapTests : GameTest
     static float[] R(params float[] v) => v.Select(x => System.MathF.Round(x, 2)).ToArray();
 
     [Fact]
-    public void J14_Trigger_hurts_player_or_anything_alive()
+    public void Trigger_hurts_player_or_anything_alive()
     {
         L(() =>
         {
@@ -46,7 +46,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J14_Update_gate_judges_counter_removal()
+    public void Update_gate_judges_counter_removal()
     {
         Traps[] a = null, d = null;
         L(() =>
@@ -69,7 +69,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J14_Bounce_once_at_a_time_move_carry()
+    public void Bounce_once_at_a_time_move_carry()
     {
         Traps a = null, b = null, c = null;
         CommaDecimals();
@@ -88,7 +88,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J15_Question_brick_hit_from_below_gives_item()
+    public void Question_brick_hit_from_below_gives_item()
     {
         Load();
         Brick.transform.position = new Vector3(0, 3.5f);
@@ -98,7 +98,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J15_Small_player_bumps_big_one_breaks()
+    public void Small_player_bumps_big_one_breaks()
     {
         Traps_砖块 k = null;
         L(() => k = B("OnTrigger_砖块破碎"));
@@ -111,7 +111,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J15_Question_range_replacement_and_transmit()
+    public void Question_range_replacement_and_transmit()
     {
         var r = Asset("Rep").AddComponent<Traps>();
         for (int i = 2; i < 29; i++) Asset(r.GetToolName(i));
@@ -122,7 +122,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J15_Moves_judges_and_Trigger_stop()
+    public void Moves_judges_and_Trigger_stop()
     {
         Traps m = null, n = null, u = null, o = null, s = null;
         L(() =>
@@ -151,7 +151,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J26_Zone_spawns_at_point_tells_and_goes()
+    public void Zone_spawns_at_point_tells_and_goes()
     {
         生成 z = null;
         L(() =>
@@ -167,7 +167,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J26_Tag_endless_leaving_air_wall()
+    public void Tag_endless_leaving_air_wall()
     {
         生成 z = null;
         L(() =>
@@ -190,7 +190,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J27_Sprites_play_spawn_and_go()
+    public void Sprites_play_spawn_and_go()
     {
         NormalAnimation a = null;
         L(() =>
@@ -210,7 +210,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J27_Backrun_loop_parent_area_attack()
+    public void Backrun_loop_parent_area_attack()
     {
         NormalAnimation b = null, l = null;
         GameObject p = null;
@@ -233,7 +233,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J14_Only_a_hit_from_below_and_other_judges()
+    public void Only_a_hit_from_below_and_other_judges()
     {
         Traps u = null, s = null, d = null;
         Traps H(float x, float y)
@@ -264,7 +264,7 @@ public class TrapTests : GameTest
     }
 
     [Fact]
-    public void J15_Appears_when_the_player_enters()
+    public void Appears_when_the_player_enters()
     {
         SpriteRenderer r = null;
         L(() =>

@@ -14,7 +14,7 @@ public class TweenJobTests : GameTest
     }
 
     [Fact]
-    public void J25_Removal_hides_then_destroys_and_Bgm_plays_alone()
+    public void Removal_hides_then_destroys_and_Bgm_plays_alone()
     {
         FX fx = null;
         Traps t = null;
@@ -54,7 +54,7 @@ public class TweenJobTests : GameTest
     }
 
     [Fact]
-    public void J28_Floating_text_rises_fades_and_goes_and_box_fits_word()
+    public void Floating_text_rises_fades_and_goes_and_box_fits_word()
     {
         文本 w = null;
         对话框 box = null;
@@ -83,7 +83,7 @@ public class TweenJobTests : GameTest
     }
 
     [Fact]
-    public void J24_Sky_colour_at_once_or_faded_white_is_default()
+    public void Sky_colour_at_once_or_faded_white_is_default()
     {
         Load();
         var c = Scenes.Center;
