@@ -14,7 +14,7 @@ public class BossTests : GameTest
 
     static 怪物_直升机 Heli(float x, float y)
     {
-        var go = Scenes.Make("H", x, y, 7);
+        var go = Scenes.Make("H", x, y, Scenes.EnemyLayer);
         var t = go.AddComponent<Traps>();
         var h = go.AddComponent<怪物_直升机>();
         (h.myself = go.AddComponent<Traps_怪物>()).myself = t;
